@@ -98,6 +98,7 @@ public class Nail : MonoBehaviour {
             // The first jewelry gets z = 100 and sortingOrder +101.
             options.sprite.sortingOrder = options.sprite.sortingOrder + (jewelrylayer+=1);
             JewelryObject.SetActive(true);
+            JewelryObject.name = (jewelrylayer+=1) + "_dj";
             jewelryOptions.Add(JewelryObject.GetComponent<OptionsPanel>());  
     }
     /// <summary>

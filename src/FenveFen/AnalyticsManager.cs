@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace FenveFen
 {
@@ -171,10 +172,8 @@ namespace FenveFen
 							float val_float = 0f;
 							int val_int = 0;
 							
-							// Float is tried first, so whole numbers also become floats. TryParse
-							// uses the current culture, so in some cultures "12.5" fails and stays
-							// a string.
-							if (float.TryParse(value, out val_float))
+							// Float is tried first, so whole numbers also become floats.
+							if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out val_float))
 							{
 								param = val_float;
 								LogMessage(eventName + " param " + key + " is float");
