@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>Starts the game as the example does and plays it with the example's commands.</summary>
+static class Play
+{
+    static StringWriter output = new StringWriter();
+    public static string Output { get { return output.ToString(); } }
+
+    /// <summary>A new run of the program: statics as at its start, in a new working folder unless told to keep it.</summary>
+    public static void NewRun(bool sameFolder = false)
+    {
+        Host.Clear();
+        Progress.game = new Progress.Game();
+        Progress.tutorial = new Progress.Tutorial();
+        GameView.firstNail = true;
+        GameView.nailCopyList.Clear();
+        GameView.NailCopyBtn = string.Empty;
+        foreach (var name in new[] { "OneShowToast", "IsGamePermission" })
+            typeof(GameView).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        if (!sameFolder) Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+        output = new StringWriter();
+        Console.SetOut(output);
+        Game.Start();
+        Host.Frame();
+    }
+
+    /// <summary>Each command as typed, with the frame the example runs after it.</summary>
+    public static void Do(params string[] commands)
+    {
+        foreach (var command in commands)
+        {
+            Program.Do(command);
+            Host.Frame();
+        }
+    }
+
+    public static GameObject Find(string path) { return Program.Find(path); }
+
+    public static GameObject Child(GameObject parent, string name)
+    {
+        var t = parent.transform;
+        return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Last(o => o.name == name);
+    }
+
+    public static Nail Nail(int finger) { return Child(GameManager.instance.gameObject, finger.ToString()).GetComponent<Nail>(); }
+
+    public static Texture2D Paint(Nail nail) { return nail.GetComponent<SpriteRenderer>().sprite.texture; }
+}
