@@ -1,0 +1,142 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class PhotoTests
+{
+    const string Ask = "Toast: you need permission to save the image.", Restart = "Toast: please restart the game.";
+    static readonly string Album = Path.Combine("storage", "Nail Salon");
+
+    static int Count(string text) { return Regex.Matches(Play.Output, Regex.Escape(text)).Count; }
+
+    static (int, int) PngSize(string file)
+    {
+        var bytes = File.ReadAllBytes(file);
+        return (bytes[16] << 24 | bytes[17] << 16 | bytes[18] << 8 | bytes[19], bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23]);
+    }
+
+    /// <summary>The tutorial done (the photo button shows only after it) on a device that granted storage before this run.</summary>
+    static void HandAfterRestartWithPermission()
+    {
+        Play.NewRun();
+        UniAndroidPermission.RequestPermission(AndroidPermission.WRITE_EXTERNAL_STORAGE);
+        Play.NewRun(sameFolder: true);
+        Play.Do("click Play", "click ButtonsNails/1", "click BtnConfirm");
+    }
+
+    [Fact]
+    public void WithoutPermissionTheGameAsksPulsesTheButtonAndTakesNoPhoto()
+    {
+        Play.NewRun();
+        Play.Do("click Play");
+        Assert.Equal(1, Count(Ask));
+        var button = Play.Find("TopBar/Permission").transform;
+        float largest = 0;
+        for (int frame = 0; frame < 90; frame++, Host.Frame()) largest = Math.Max(largest, button.localScale.x);
+        Assert.Equal(1.3f, largest, 2);
+        Assert.Equal(1f, button.localScale.x, 2);
+        Play.Do("click ButtonsNails/1", "click BtnConfirm", "click Photo");
+        Assert.Equal(2, Count(Ask));
+        Assert.DoesNotContain("camera_1", Play.Output);
+        Assert.Null(Play.Find("PhotoPanel"));
+    }
+
+    [Fact]
+    public void PermissionGrantedInTheRunRefusesPhotosUntilRestartAndADenialIsToasted()
+    {
+        Play.NewRun();
+        Play.Do("click Play", "click Permission");
+        Assert.Contains("Android: asks for WRITE_EXTERNAL_STORAGE\n" + Restart, Play.Output.Replace("\r", ""));
+        Assert.Null(Play.Find("Permission"));
+        Play.Do("click ButtonsNails/1", "click BtnConfirm", "click Photo");
+        Assert.Equal(2, Count(Restart));
+        Assert.Null(Play.Find("Permission"));
+        Assert.DoesNotContain("camera_1", Play.Output);
+        Play.NewRun();
+        Play.Do("click Play", "deny", "click Permission");
+        Assert.Contains("Toast: no permission.", Play.Output);
+        Assert.NotNull(Play.Find("Permission"));
+    }
+
+    [Fact]
+    public void PhotoFlashesAndOpensThePanelWithTheHandSmaller()
+    {
+        HandAfterRestartWithPermission();
+        Assert.Null(Play.Find("Permission"));
+        Play.Do("click Photo");
+        Assert.Contains("Sound: camera_1", Play.Output);
+        Assert.True(Play.Find("PhotoPanel") != null && Play.Find("BtnPanel") != null && Play.Find("TopBar") == null);
+        Assert.Equal(Vector3.one * 0.8f, Play.Find("Hand").transform.localScale);
+        Assert.Equal(Vector3.one * 0.8f, GameManager.instance.transform.localScale);
+        Play.Do("wait 1");
+        Assert.InRange(Play.Find("Flash").GetComponent<UnityEngine.UI.Image>().color.a, 0.01f, 0.15f);
+        Play.Do("wait 0.2");
+        Assert.Null(Play.Find("Flash"));
+    }
+
+    [Fact]
+    public void SaveWritesTheCaptureIntoTheAlbumAndShowsTheGallery()
+    {
+        HandAfterRestartWithPermission();
+        Assert.Null(Play.Find("Gallery"));
+        Play.Do("click Photo", "click Save");
+        var file = Directory.GetFiles(Album, "*.png").Single();
+        Assert.Equal((1080, 1920), PngSize(file));
+        Assert.Equal(Path.GetFileName(file), Progress.game.pathImg);
+        Assert.Contains("Sound: Save\nToast: Save.", Play.Output.Replace("\r", ""));
+        Play.Do("click Back");
+        Assert.NotNull(Play.Find("TopBar/Gallery"));
+    }
+
+    [Fact]
+    public void ShareWritesThePhotoAndSendsTheIntentWithTheButtonOffMeanwhile()
+    {
+        HandAfterRestartWithPermission();
+        Play.Do("click Photo");
+        var share = Play.Find("Share").GetComponent<UnityEngine.UI.Button>();
+        bool offWhileSharing = false;
+        Host.Frame(() => { share.onClick.Invoke(); offWhileSharing = !share.enabled; });
+        Assert.True(offWhileSharing && share.enabled);
+        var file = Directory.GetFiles(Application.persistentDataPath, "*.png").Single();
+        Assert.Equal((1080, 1920), PngSize(file));
+        Assert.Contains("currentActivity.startActivity(android.content.Intent)", Play.Output);
+        Assert.Contains("Uri.parse(file://" + file + ")", Play.Output);
+    }
+
+    [Fact]
+    public void BackRestoresTheHandAndGalleryOpensTheSavedPhoto()
+    {
+        HandAfterRestartWithPermission();
+        Play.Do("click Photo", "click Save", "click Back");
+        Assert.Equal(Vector3.one, Play.Find("Hand").transform.localScale);
+        Assert.Equal((Vector3.one, new Vector3(-0.3435138f, 0.95f, 0)), (GameManager.instance.transform.localScale, GameManager.instance.transform.localPosition));
+        Assert.True(Play.Find("PhotoPanel") == null && Play.Find("BtnPanel") == null);
+        Play.Do("click Gallery");
+        Assert.Contains("PlaginClass.Call(com.unity3d.player.UnityPlayer.currentActivity, " + Application.persistentDataPath + "/../../../../Nail Salon/" + Progress.game.pathImg + ")", Play.Output);
+    }
+
+    [Fact]
+    public void GalleryButtonShowsOnlyWhenTheAlbumHoldsAPng()
+    {
+        Play.NewRun();
+        Directory.CreateDirectory(Album);
+        File.WriteAllText(Path.Combine(Album, "notes.txt"), "");
+        Play.Do("click Play", "click ButtonsNails/1", "click BtnConfirm");
+        Assert.Null(Play.Find("Gallery"));
+        File.WriteAllText(Path.Combine(Album, "photo.png"), "");
+        Play.Do("click ButtonsNails/1", "click BtnConfirm");
+        Assert.NotNull(Play.Find("Gallery"));
+    }
+
+    [Fact]
+    public void KeyKWritesAHighResolutionShotAndShowsIt()
+    {
+        Play.NewRun();
+        Play.Do("click Play", "key k");
+        Assert.Equal((2550, 3300), PngSize(Path.Combine(AppContext.BaseDirectory, "Resources", "screen_1.png")));
+        Assert.Equal(2550, Play.Find("HiResScreenShots").GetComponent<SpriteRenderer>().sprite.texture.width);
+    }
+}
