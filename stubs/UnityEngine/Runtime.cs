@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { Android, IPhonePlayer }
 
-    public enum SystemLanguage { English, French, German, Italian, Portuguese, Russian, Spanish, Unknown }
+    public enum SystemLanguage { English, French, Spanish }
 
     public static class Application
     {

@@ -33,7 +33,6 @@ namespace UnityEngine.UI
     public class Image : MonoBehaviour
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 
     public class ScrollRect : MonoBehaviour
