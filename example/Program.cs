@@ -9,6 +9,8 @@ using UnityEngine;
 
 public static class Program
 {
+    static Vector3 pressedAt;
+
     public static void Main()
     {
         Game.Start();
@@ -29,10 +31,11 @@ public static class Program
     public static void Do(string line)
     {
         var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var target = words.Length > 1 && words[0] != "wait" && words[0] != "key" ? Find(words[1]) : null;
-        if (target == null && words.Length > 1 && words[0] != "wait" && words[0] != "key")
+        bool onObject = words[0] == "click" || words[0] == "drag" || words[0] == "png";
+        var target = onObject && words.Length > 1 ? Find(words[1]) : null;
+        if (onObject && target == null)
         {
-            Console.WriteLine("no active object at " + words[1]);
+            Console.WriteLine("no active object at " + (words.Length > 1 ? words[1] : "(no PATH)"));
             return;
         }
         switch (words[0])
@@ -86,8 +89,6 @@ public static class Program
         Input.mousePosition = new Vector3(pressedAt.x + offset.x, pressedAt.y + offset.y, 0);
         foreach (var message in messages) target.SendMessage(message);
     }
-
-    static Vector3 pressedAt;
 
     static float Number(string text)
     {

@@ -28,7 +28,7 @@ public class FinderGameTests
         Assert.Equal(new Color(1, 0.4f, 0.7f), texture.GetPixel(30, 45));
         Assert.Equal(texture.GetPixel(30, 45), texture.GetPixel(26, 45));
         Assert.Equal(Color.white, texture.GetPixel(26, 49));
-        Assert.Equal(new byte[] { 137, 80, 78, 71, 0, 0, 0, 60, 0, 0, 0, 90 }, File.ReadAllBytes("nail.png").Skip(0).Take(4).Concat(File.ReadAllBytes("nail.png").Skip(16).Take(8)));
+        Assert.Equal((60, 90), Play.PngSize("nail.png"));
         Play.Do("click ColorBar/2", "drag GameManager/2 0 -60");
         Assert.Equal(Color.green, texture.GetPixel(30, 40));
         Play.Do("click ButtonEraser", "drag GameManager/2 60 0");

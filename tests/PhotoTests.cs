@@ -12,12 +12,6 @@ public class PhotoTests
 
     static int Count(string text) { return Regex.Matches(Play.Output, Regex.Escape(text)).Count; }
 
-    static (int, int) PngSize(string file)
-    {
-        var bytes = File.ReadAllBytes(file);
-        return (bytes[16] << 24 | bytes[17] << 16 | bytes[18] << 8 | bytes[19], bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23]);
-    }
-
     /// <summary>The tutorial done (the photo button shows only after it) on a device that granted storage before this run.</summary>
     static void HandAfterRestartWithPermission()
     {
@@ -84,7 +78,7 @@ public class PhotoTests
         Assert.Null(Play.Find("Gallery"));
         Play.Do("click Photo", "click Save");
         var file = Directory.GetFiles(Album, "*.png").Single();
-        Assert.Equal((1080, 1920), PngSize(file));
+        Assert.Equal((1080, 1920), Play.PngSize(file));
         Assert.Equal(Path.GetFileName(file), Progress.game.pathImg);
         Assert.Contains("Sound: Save\nToast: Save.", Play.Output.Replace("\r", ""));
         Play.Do("click Back");
@@ -101,7 +95,7 @@ public class PhotoTests
         Host.Frame(() => { share.onClick.Invoke(); offWhileSharing = !share.enabled; });
         Assert.True(offWhileSharing && share.enabled);
         var file = Directory.GetFiles(Application.persistentDataPath, "*.png").Single();
-        Assert.Equal((1080, 1920), PngSize(file));
+        Assert.Equal((1080, 1920), Play.PngSize(file));
         Assert.Contains("currentActivity.startActivity(android.content.Intent)", Play.Output);
         Assert.Contains("Uri.parse(file://" + file + ")", Play.Output);
     }
@@ -136,7 +130,7 @@ public class PhotoTests
     {
         Play.NewRun();
         Play.Do("click Play", "key k");
-        Assert.Equal((2550, 3300), PngSize(Path.Combine(AppContext.BaseDirectory, "Resources", "screen_1.png")));
+        Assert.Equal((2550, 3300), Play.PngSize(Path.Combine(AppContext.BaseDirectory, "Resources", "screen_1.png")));
         Assert.Equal(2550, Play.Find("HiResScreenShots").GetComponent<SpriteRenderer>().sprite.texture.width);
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 /// <summary>Starts the game as the example does and plays it with the example's commands.</summary>
 static class Play
@@ -47,6 +48,13 @@ static class Play
     }
 
     public static Nail Nail(int finger) { return Child(GameManager.instance.gameObject, finger.ToString()).GetComponent<Nail>(); }
+
+    public static (int, int) PngSize(string file)
+    {
+        var b = File.ReadAllBytes(file);
+        Assert.Equal(new byte[] { 137, 80, 78, 71 }, b.Take(4));
+        return (b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]);
+    }
 
     public static Texture2D Paint(Nail nail) { return nail.GetComponent<SpriteRenderer>().sprite.texture; }
 }
