@@ -12,7 +12,7 @@ public static class Game
     const int HandCount = 4, NailShapes = 8, Items = 4;
     static readonly Color[] Palette = { Color.red, Color.green, Color.blue, new Color(1, 0.4f, 0.7f), new Color(1, 0.85f, 0), Color.black };
 
-    /// <summary>Registers the scenes and prefabs and starts the Menu scene.</summary>
+    /// <summary>Registers the scenes and prefabs and starts the Menu scene with its first frame.</summary>
     public static void Start()
     {
         Host.RegisterScene("Menu", Menu);
@@ -58,6 +58,7 @@ public static class Game
         Host.RegisterPrefab("FrameStikers", () => Item("FrameStikers", true));
         Host.RegisterPrefab("FrameJewelry", () => Item("FrameJewelry", true));
         Host.LoadScene("Menu");
+        Host.Frame();
     }
 
     static void Menu()

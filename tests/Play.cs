@@ -26,7 +26,6 @@ static class Play
         output = new StringWriter();
         Console.SetOut(output);
         Game.Start();
-        Host.Frame();
     }
 
     /// <summary>Each command as typed, with the frame the example runs after it.</summary>
