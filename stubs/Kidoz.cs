@@ -16,7 +16,7 @@ namespace KidozSDK
             rewardedClose, rewardedReady, rewardedOnLoadFail, rewardedOnNoOffers, bannerReady, bannerClose, bannerError;
 
         static readonly List<Action> pending = new List<Action>();
-        static bool initialised, bannerLoaded, interstitialLoaded, rewardedLoaded;
+        static bool initialised, interstitialLoaded, rewardedLoaded;
 
         static Kidoz() { Host.Updated += Drain; }
 
@@ -33,7 +33,6 @@ namespace KidozSDK
         public static void loadBanner(bool autoShow, BANNER_POSITION position)
         {
             BannerPosition = position;
-            bannerLoaded = initialised;
             if (!initialised) { Post(() => bannerError?.Invoke("not initialised")); return; }
             if (autoShow) BannerShown = true;
             Post(() => bannerReady?.Invoke(""));
@@ -91,7 +90,7 @@ namespace KidozSDK
 
         public static void Reset()
         {
-            initialised = bannerLoaded = interstitialLoaded = rewardedLoaded = BannerShown = false;
+            initialised = interstitialLoaded = rewardedLoaded = BannerShown = false;
             BannerPosition = BANNER_POSITION.BOTTOM;
             pending.Clear();
             foreach (var f in typeof(Kidoz).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
