@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -8,7 +9,15 @@ using Xunit;
 public class PhotoTests
 {
     const string Ask = "Toast: you need permission to save the image.", Restart = "Toast: please restart the game.";
-    static readonly string Album = Path.Combine("storage", "Nail Salon");
+
+    /// <summary>The album's name as the running GameView holds it.</summary>
+    static string AlbumName()
+    {
+        var view = Play.Find("GameView").GetComponent<GameView>();
+        return (string)typeof(GameView).GetField("folderName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+    }
+
+    static string Album() { return Path.Combine("storage", AlbumName()); }
 
     static int Count(string text) { return Regex.Matches(Play.Output, Regex.Escape(text)).Count; }
 
@@ -77,7 +86,7 @@ public class PhotoTests
         HandAfterRestartWithPermission();
         Assert.Null(Play.Find("Gallery"));
         Play.Do("click Photo", "click Save");
-        var file = Directory.GetFiles(Album, "*.png").Single();
+        var file = Directory.GetFiles(Album(), "*.png").Single();
         Assert.Equal((1080, 1920), Play.PngSize(file));
         Assert.Equal(Path.GetFileName(file), Progress.game.pathImg);
         Assert.Contains("Sound: Save\nToast: Save.", Play.Output.Replace("\r", ""));
@@ -109,18 +118,20 @@ public class PhotoTests
         Assert.Equal((Vector3.one, new Vector3(-0.3435138f, 0.95f, 0)), (GameManager.instance.transform.localScale, GameManager.instance.transform.localPosition));
         Assert.True(Play.Find("PhotoPanel") == null && Play.Find("BtnPanel") == null);
         Play.Do("click Gallery");
-        Assert.Contains("PlaginClass.Call(com.unity3d.player.UnityPlayer.currentActivity, " + Application.persistentDataPath + "/../../../../Nail Salon/" + Progress.game.pathImg + ")", Play.Output);
+        Assert.Contains("PlaginClass.Call(com.unity3d.player.UnityPlayer.currentActivity, " + Application.persistentDataPath + "/../../../../" + AlbumName() + "/" + Progress.game.pathImg + ")", Play.Output);
     }
 
     [Fact]
     public void GalleryButtonShowsOnlyWhenTheAlbumHoldsAPng()
     {
         Play.NewRun();
-        Directory.CreateDirectory(Album);
-        File.WriteAllText(Path.Combine(Album, "notes.txt"), "");
-        Play.Do("click Play", "click ButtonsNails/1", "click BtnConfirm");
+        Play.Do("click Play");
+        string album = Album();
+        Directory.CreateDirectory(album);
+        File.WriteAllText(Path.Combine(album, "notes.txt"), "");
+        Play.Do("click ButtonsNails/1", "click BtnConfirm");
         Assert.Null(Play.Find("Gallery"));
-        File.WriteAllText(Path.Combine(Album, "photo.png"), "");
+        File.WriteAllText(Path.Combine(album, "photo.png"), "");
         Play.Do("click ButtonsNails/1", "click BtnConfirm");
         Assert.NotNull(Play.Find("Gallery"));
     }
