@@ -54,6 +54,8 @@ public class GameView : MonoBehaviour {
     private Texture2D tex;
     string folderName = "Nail Salon";
     public List<EventManager> btnCopyList = new List<EventManager>();
+    // The handler added to each copy button, kept so that OnDisable removes the same one.
+    private Dictionary<EventManager, Action> copyClicks = new Dictionary<EventManager, Action>();
     public List<GameObject> offObjects = new List<GameObject>();
 
     float timeBlickButton = 1.5f;
@@ -112,7 +114,7 @@ public class GameView : MonoBehaviour {
 
         //Copy Btn 
         btnCopyList.ForEach(i => {
-            i.MouseDown += () => {
+            i.MouseDown += copyClicks[i] = () => {
                 OnBtnCopyClick(i.gameObject.name);
             };
         });
@@ -155,9 +157,7 @@ public class GameView : MonoBehaviour {
 
 
         btnCopyList.ForEach(i => {
-            i.MouseDown -= () => {
-                OnBtnCopyClick(i.gameObject.name);
-            };
+            i.MouseDown -= copyClicks[i];
         });
         bntNOPanelCopy.onClick.RemoveAllListeners();
         bntYesPanelCopy.onClick.RemoveAllListeners();
@@ -351,6 +351,7 @@ public class GameView : MonoBehaviour {
         yield return new WaitForEndOfFrame();
         RenderTexture rt = new RenderTexture(width, height, 24);
         Camera.main.targetTexture = rt;
+        if (tex != null) Destroy(tex);
         tex = new Texture2D(width, height, TextureFormat.RGB24, false);
         Camera.main.Render();
         RenderTexture.active = rt;
@@ -440,16 +441,19 @@ public class GameView : MonoBehaviour {
             AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
             AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
             intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-            AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-            AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + destination);
+            AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+            // The file is in app-private storage, so it is shared as a content URI from the app's
+            // FileProvider (authority "<app id>.fileprovider"), readable by the target app.
+            AndroidJavaClass uriClass = new AndroidJavaClass("androidx.core.content.FileProvider");
+            AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("getUriForFile", currentActivity, Application.identifier + ".fileprovider", new AndroidJavaObject("java.io.File", destination));
+            intentObject.Call<AndroidJavaObject>("addFlags", intentClass.GetStatic<int>("FLAG_GRANT_READ_URI_PERMISSION"));
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
             intentObject.Call<AndroidJavaObject>("setType", "text/plain");
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "Nail Salon");
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "SUBJECT");
             // The later setType call replaces the earlier text/plain type.
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
-            AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
             currentActivity.Call("startActivity", intentObject);
         }
         #endregion

@@ -106,7 +106,11 @@ public class PhotoTests
         var file = Directory.GetFiles(Application.persistentDataPath, "*.png").Single();
         Assert.Equal((1080, 1920), Play.PngSize(file));
         Assert.Contains("currentActivity.startActivity(android.content.Intent)", Play.Output);
-        Assert.Contains("Uri.parse(file://" + file + ")", Play.Output);
+        var output = Play.Output.Replace("\r", "");
+        Assert.Contains("Android: new java.io.File(" + file + ")\nAndroid: androidx.core.content.FileProvider.getUriForFile(com.unity3d.player.UnityPlayer.currentActivity, " + Application.identifier + ".fileprovider, java.io.File)", output);
+        Assert.Contains("Intent.FLAG_GRANT_READ_URI_PERMISSION\nAndroid: android.content.Intent.addFlags(", output);
+        Assert.Contains("setType(image/png)", output);
+        Assert.DoesNotContain("file://", output);
     }
 
     [Fact]

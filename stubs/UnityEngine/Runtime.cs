@@ -23,6 +23,7 @@ namespace UnityEngine
         }
 
         public static bool isEditor { get { return false; } }
+        public static string identifier { get { return "app"; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         /// <summary>The device's language; the host may set another.</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
