@@ -8,6 +8,7 @@ public class HiResScreenShots : MonoBehaviour
     public int resHeight = 3300;
 
     private bool takeHiResShot = false;
+    private Sprite lastShot;
 
     public static string ScreenShotName(int width, int height)
     {
@@ -34,7 +35,10 @@ public class HiResScreenShots : MonoBehaviour
             // ReadPixels copies from the active render target, so rt must be active first.
             RenderTexture.active = rt;
             screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
-            sprite.sprite = Sprite.Create(screenShot, new Rect(0, 0, resWidth, resHeight), Vector2.zero);
+            screenShot.Apply();
+            // The previous shot's sprite and texture are freed before the new one is shown.
+            if (lastShot != null) { Destroy(lastShot.texture); Destroy(lastShot); }
+            lastShot = sprite.sprite = Sprite.Create(screenShot, new Rect(0, 0, resWidth, resHeight), Vector2.zero);
             // The camera goes back to the screen and rt is released before the texture is encoded.
             Camera.main.targetTexture = null;
             RenderTexture.active = null; // added to avoid errors

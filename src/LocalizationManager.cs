@@ -36,7 +36,7 @@ public class LocalizationManager
             }
 			// Add dictionary of {"English":"text", "French":"text", "Spanish":"text"} to languages under
 			//	the label as specified by KEY of course
-            languages.Add(data[i][KEY].ToString(), dict);
+            languages.Add(key, dict);
         }
 		is_ready = true;
     }

@@ -64,7 +64,8 @@ public class ScaleHandle : Handle
 			int scaleSnap = (int)(diff / snapFactor); 
 			Target.transform.localScale = new Vector3(
 				(originalScale.x + xAxis * scaleSnap * snapFactor * 4f),
-				(originalScale.y + yAxis * scaleSnap * snapFactor * 4f));
+				(originalScale.y + yAxis * scaleSnap * snapFactor * 4f),
+				originalScale.z);
 		}
 	}
 }
