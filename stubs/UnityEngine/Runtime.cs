@@ -19,7 +19,7 @@ namespace UnityEngine
         /// <summary>Under the working folder, as on a phone's storage: made on first use.</summary>
         public static string persistentDataPath
         {
-            get { return Directory.CreateDirectory(Path.Combine(Directory.GetCurrentDirectory(), "storage", "Android", "data", "app", "files")).FullName; }
+            get { return Directory.CreateDirectory(Path.Combine(Directory.GetCurrentDirectory(), "storage", "Android", "data", identifier, "files")).FullName; }
         }
 
         public static bool isEditor { get { return false; } }
