@@ -10,7 +10,7 @@ namespace GoogleMobileAds.Api
 
         public static void Initialize(string appId)
         {
-            MobileAds.client.Initialize(appId);
+            client.Initialize(appId);
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace GoogleMobileAds.Api
                         System.Type.GetType("GoogleMobileAds.GoogleMobileAdsClientFactory,Assembly-CSharp");
             MethodInfo method =
                 t.GetMethod("MobileAdsInstance", BindingFlags.Static | BindingFlags.Public);
-            return (IMobileAdsClient)method.Invoke((object)null, (object[])null);
+            return (IMobileAdsClient)method.Invoke(null, null);
         }
     }
 }
