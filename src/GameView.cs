@@ -428,8 +428,6 @@ public class GameView : MonoBehaviour {
         // second tap cannot start another share.
         btnShare.enabled = false;
         yield return new WaitForEndOfFrame();
-        int width = Screen.width;
-        int height = Screen.height;
         #region Share
         byte[] dataToSave = tex.EncodeToPNG();
         // The file name uses the time down to the second, so two shares in the same second write

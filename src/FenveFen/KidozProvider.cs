@@ -228,8 +228,7 @@ namespace FenveFen
 
 				// A missing key sets the out field to null. The IsNullOrEmpty check below then
 				// blocks init.
-				bool res = settings_dict.TryGetValue(publisher_id_param, out publisher_id);
-				if (!res)
+				if (!settings_dict.TryGetValue(publisher_id_param, out publisher_id))
 					LogMessage("error parsing " + publisher_id_param, true);
 
 				if (!settings_dict.TryGetValue(security_token_param, out security_token))
