@@ -17,8 +17,8 @@ public class Brush : MonoBehaviour {
         ColorBarView.OnColorChange -= ColorChange;
     }
 
-    private void ColorChange(Color arg1, string arg2) {
-        color = arg1;
+    private void ColorChange(Color color, string arg2) {
+        Brush.color = color;
         ShowEraser(false);
     }
 

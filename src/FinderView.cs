@@ -303,9 +303,9 @@ public class FinderView : MonoBehaviour
        ToolsGameObj[0].GetComponent<Brush>().ShowEraser(true);
    }
    
-    private void ShowEraserBtn(bool obj)
+    private void ShowEraserBtn(bool show)
     {
-        BtnEraser.gameObject.SetActive(obj);
+        BtnEraser.gameObject.SetActive(show);
         UIBlock.OnCanMoveMouse.Invoke(true);
     }
     
@@ -404,18 +404,18 @@ public class FinderView : MonoBehaviour
     /// Shows or hides the offTool group. The early return ignores repeated calls with the same
     /// state, and isShowTool starts true to match the tools being visible at first.
     /// </summary>
-    private void ShowTool(bool obj)
+    private void ShowTool(bool show)
     {
-        if (isShowTool == obj)
+        if (isShowTool == show)
         {
             return;
         }
         
-        if (obj == true)
+        if (show == true)
         {
             offTool.ForEach(i=>
             {
-                i.gameObject.SetActive(obj);
+                i.gameObject.SetActive(show);
             });
             
             // The eraser button is left hidden when tools come back, even though it belongs to
@@ -433,7 +433,7 @@ public class FinderView : MonoBehaviour
         {
             offTool.ForEach(i =>
             {
-                i.gameObject.SetActive(obj);
+                i.gameObject.SetActive(show);
             });
             if (Progress.game.CurentTool == "3")
             {
@@ -442,7 +442,7 @@ public class FinderView : MonoBehaviour
             
         }
         
-        isShowTool = obj;
+        isShowTool = show;
     }
 
    /// <summary>

@@ -220,11 +220,11 @@ public class GameView : MonoBehaviour {
     /// Tapping a finger records it in Progress and leaves for the FinderGame scene. firstNail is
     /// static, so the panel then opens in its lowered position on return.
     /// </summary>
-    void OnBtnNailsClick(string obj) {
+    void OnBtnNailsClick(string finger) {
         if (firstNail) {
             firstNail = false;
         }
-        Progress.game.Finger = obj;
+        Progress.game.Finger = finger;
         if (!Progress.tutorial.IsArrowTutorial) {
             tutorial.gameObject.SetActive(false);
             Progress.tutorial.IsArrowTutorial = true;
@@ -464,9 +464,9 @@ public class GameView : MonoBehaviour {
         btnGallery.gameObject.SetActive(IsShowGallety());
     }
 
-    void SaveFile(string obj) {
+    void SaveFile(string path) {
         // The saved path is stored in Progress so the gallery button can open that image later.
-        Progress.game.pathImg = obj;
+        Progress.game.pathImg = path;
     }
 
     bool IsShowGallety() {

@@ -106,22 +106,22 @@ public class Nail : MonoBehaviour {
     /// is tinted ("2" for pattern1, "3" for pattern2). Each call creates the missing managers,
     /// because IsPattern1Manager and IsPattern2Manager are evaluated first.
     /// </summary>
-    private void ColorChange(Color arg1, string arg2 = "")
+    private void ColorChange(Color color, string arg2 = "")
     {
         if (IsPattern1Manager() && Progress.game.CurentTool == "2" && string.IsNullOrEmpty(arg2))
         {
-            curenntPattern1Color = arg1;
+            curenntPattern1Color = color;
             if (pattern1Manager.Patterns.Find(i => i.gameObject.activeInHierarchy) != null)
             {
-                pattern1Manager.Patterns.Find(i => i.gameObject.activeInHierarchy).gameObject.GetComponent<SpriteRenderer>().color = arg1;
+                pattern1Manager.Patterns.Find(i => i.gameObject.activeInHierarchy).gameObject.GetComponent<SpriteRenderer>().color = color;
             }
         }
         if (IsPattern2Manager() && Progress.game.CurentTool == "3" && string.IsNullOrEmpty(arg2))
         {
-            curenntPattern1Color = arg1;
+            curenntPattern1Color = color;
             if (pattern2Manager.Patterns.Find(i => i.gameObject.activeInHierarchy) != null)
             {
-                pattern2Manager.Patterns.Find(i => i.gameObject.activeInHierarchy).GetComponent<OptionsPanel>().sprite.color = arg1;
+                pattern2Manager.Patterns.Find(i => i.gameObject.activeInHierarchy).GetComponent<OptionsPanel>().sprite.color = color;
             }
         }
     }
@@ -239,8 +239,8 @@ public class Nail : MonoBehaviour {
     /// completes at frame end, so calling true in the same frame finds the old components and adds
     /// none.
     /// </summary>
-    public void BoxColider(bool obj){
-        if(!obj){
+    public void BoxColider(bool enable){
+        if(!enable){
             if(GetComponent<PaintingTexture>()!=null){
                 Destroy(GetComponent<PaintingTexture>());
             }
