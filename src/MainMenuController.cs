@@ -10,7 +10,7 @@ public class MainMenuController : MonoBehaviour
     List<item> starsItem = new List<item>();
     class item
     {
-        public GameObject g;
+        public GameObject star;
         public float time;
     }
     float time;
@@ -44,7 +44,7 @@ public class MainMenuController : MonoBehaviour
     {
         foreach (var item in stars)
         {
-            starsItem.Add(new item { g = item });
+            starsItem.Add(new item { star = item });
         }
 
         StartCoroutine(StarsnewTimer());
@@ -64,12 +64,12 @@ public class MainMenuController : MonoBehaviour
             {
                 // With no stars, Range(0, 0) returns 0 and the indexing throws.
                 int inx = UnityEngine.Random.Range(0, starsItem.Count);
-                if (!starsItem[inx].g.activeInHierarchy && starsItem[inx].time == 0)
+                if (!starsItem[inx].star.activeInHierarchy && starsItem[inx].time == 0)
                 {
-                    starsItem[inx].g.SetActive(true);
+                    starsItem[inx].star.SetActive(true);
                     float s = UnityEngine.Random.Range(0.2f, 1.2f);
                     // Only the first child is scaled.
-                    starsItem[inx].g.transform.GetChild(0).transform.localScale = new Vector3(s, s, s);
+                    starsItem[inx].star.transform.GetChild(0).transform.localScale = new Vector3(s, s, s);
                     break;
                 }
                 count++;
@@ -82,14 +82,14 @@ public class MainMenuController : MonoBehaviour
     {
         foreach (var item in starsItem)
         {
-            if (item.g.activeInHierarchy)
+            if (item.star.activeInHierarchy)
             {
                 item.time += Time.deltaTime;
                 // Each star stays lit for 4 seconds of scaled time. Its timer is then zeroed so it
                 // can be picked again.
                 if (item.time >= 4)
                 {
-                    item.g.SetActive(false);
+                    item.star.SetActive(false);
                     item.time = 0;
                 }
             }
